@@ -9,10 +9,10 @@ namespace Ralderex.Agent
     /// Reads typed values from service records and fixed-position slices of text lines; every
     /// failure is logged and mapped to a default instead of thrown.
     /// </summary>
-    public class Utils
+    public static class Utils
     {
         private static Logger logger = LogManager.GetCurrentClassLogger();
-        public static string ToZ(Record record, string fldName)
+        public static string ToZ(this Record record, string fldName)
         {
             try
             {
@@ -27,7 +27,7 @@ namespace Ralderex.Agent
             return "";
         }
 
-        public static int ToInt(Record record, string fldName)
+        public static int ToInt(this Record record, string fldName)
         {
             try
             {
@@ -42,7 +42,7 @@ namespace Ralderex.Agent
             return 0;
         }
 
-        public static double ToDouble(Record record, string fldName)
+        public static double ToDouble(this Record record, string fldName)
         {
             try
             {
@@ -55,7 +55,7 @@ namespace Ralderex.Agent
             return 0;
         }
 
-        public static DateTime? ToDateTime(Record record, string fldName)
+        public static DateTime? ToDateTime(this Record record, string fldName)
         {
             string s;
             try

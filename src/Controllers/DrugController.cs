@@ -114,7 +114,7 @@ namespace Ralderex.Agent.Controllers
 
         public override void Export()
         {
-            var file = "logs\\drugs.csv";
+            var file = Path.Combine("logs", "drugs.csv");
             // File.CreateText overwrites any earlier file and needs the "logs" folder to exist
             // under the working directory.
             using (TextWriter writer = File.CreateText(file))

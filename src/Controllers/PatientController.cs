@@ -81,7 +81,7 @@ namespace Ralderex.Agent.Controllers
             p.Gender = Utils.ToZ(record, "sex");
             // Character positions within notes fields lay out fixed-width sub-fields; for example,
             // Ward joins positions 10 to 14 and 40 to 49 of the care notes.
-            p.FacilityId = Utils.ToInt(notes_care, 0, 9);
+            p.FacilityCode = Utils.ToInt(notes_care, 0, 9).ToString();
             p.Ward = Utils.ToZ(notes_care, 10, 14) + Utils.ToZ(notes_care, 40, 49);
             p.MedicareCardNo = Utils.ToZ(notes_07, 10, 24);
             p.ConcessionNo = Utils.ToZ(notes_07, 35, 49);
@@ -97,7 +97,7 @@ namespace Ralderex.Agent.Controllers
 
         public override void Export()
         {
-            var ds = new PatientStore(_param.VFPConnectionString);
+            var ds = new PatientStore(_param.VFPConnectionString, _param.Config.DataExportFolder);
             ds.Save(this.data);
             ((ObjectStore)ds).Dispose();
         }

@@ -155,11 +155,11 @@ namespace Ralderex.Agent.Controllers
         /// </summary>
         public override void Export()
         {
-            var fs = new FacilityStore(_param.VFPConnectionString);
+            var fs = new FacilityStore(_param.VFPConnectionString, _param.Config.DataExportFolder);
             fs.Save(this.facilities);
             ((ObjectStore)fs).Dispose();
 
-            var ds = new DoctorStore(_param.VFPConnectionString);
+            var ds = new DoctorStore(_param.VFPConnectionString, _param.Config.DataExportFolder);
             ds.Save(this.doctors);
             ((ObjectStore)ds).Dispose();
         }

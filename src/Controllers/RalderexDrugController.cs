@@ -148,7 +148,7 @@ namespace Ralderex.Agent.Controllers
         {
             // Relative path, resolved against the working directory; the logs folder must already
             // exist, and the file is overwritten on each run.
-            string csvFile = "logs\\drugs.csv";
+            string csvFile = Path.Combine("logs", "drugs.csv");
             using (TextWriter stream = File.CreateText(csvFile))
             {
                 CsvWriter csv = new CsvWriter(stream);

@@ -46,7 +46,7 @@ namespace Ralderex.Agent.Controllers
             s.GenericCode = Utils.ToZ(record, "r_genr");
             s.Qty = Utils.ToDouble(record, "qty1");
             s.NumOfRepeats = Utils.ToInt(record, "qty3");
-            s.FacilityId = Utils.ToInt(record, "r_loct");
+            s.FacilityCode = Utils.ToInt(record, "r_loct").ToString();
             s.Direction1 = notes_01;
             s.Direction2 = notes_02;
             s.Direction3 = notes_03;
@@ -109,10 +109,10 @@ namespace Ralderex.Agent.Controllers
         public override void Export()
         {
 
-            var ss = new ScriptStore(_param.VFPConnectionString);
+            var ss = new ScriptStore(_param.VFPConnectionString, _param.Config.DataExportFolder);
             // The script store is given the SQL connection string as well as the VFP connection
             // string.
-            ss.Save(this.data, _param.SQLConnectionString);
+            ss.Save(this.data, _param.PPPSQLConnectionString);
             ((ObjectStore)ss).Dispose();
         }
     }

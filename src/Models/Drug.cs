@@ -1,0 +1,16 @@
+namespace Agent.Models
+{
+    public class Drug
+    {
+        public string Code { get; set; }
+        public string Barcode { get; set; }
+        public string DrugName { get; set; }
+        public string GenericCode { get; set; }
+        public string Form { get; set; }
+        public string AUSTR { get; set; }
+        public string Schedule { get; set; }
+        public int PackSize { get; set; }
+        public string AltName { get; set; }
+        public string Strength { get; set; }
+    }
+}

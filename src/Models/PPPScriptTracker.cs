@@ -1,0 +1,7 @@
+namespace Agent.Models
+{
+    public class PPPScriptTracker
+    {
+        public int ScriptNumber { get; set; }
+    }
+}
