@@ -58,7 +58,7 @@ d.City, d.Postcode, d.PhoneNumber, d.FaxNumber, d.PrescriberID from doctor d ";
 
 
                 // Raised once per row, so the count climbs by one for each doctor read.
-                OnChanged(_postMessage(string.Format("{0} doctors found", data.Count),  d.Id, -1));
+                OnChanged(_postMessage(string.Format("{0} doctors found", data.Count), -1, d.Id));
             }
             rs.Close();
             rs.Dispose();
