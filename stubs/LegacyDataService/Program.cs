@@ -97,6 +97,8 @@ namespace LegacyDataService
             FindRecordsResponse response = new FindRecordsResponse();
             response.Records = FindRecords((FindRecordsRequest)requestConverter.FromMessage(request));
             Message reply = responseConverter.ToMessage(response, MessageVersion.Soap11);
+            // The converter adds an Action header, which a SOAP 1.1 client without WS-Addressing refuses.
+            reply.Headers.Clear();
 
             context.Response.ContentType = "text/xml; charset=utf-8";
             XmlWriterSettings settings = new XmlWriterSettings();
