@@ -87,7 +87,7 @@ namespace Ralderex.Agent.Controllers
             };
             var resp = proxy.LegacyFindRecords(req);
             var count = 0;
-            while (resp.Records != null)
+            while (resp.Records != null && resp.Records.Length > 0)
             {
                 count += resp.Records.Count();
                 if (resp.Records != null)

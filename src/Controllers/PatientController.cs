@@ -28,7 +28,7 @@ namespace Ralderex.Agent.Controllers
             var resp = proxy.LegacyFindRecords(req);
             var count = 0;
 
-            while (resp.Records != null)
+            while (resp.Records != null && resp.Records.Length > 0)
             {
                 count += resp.Records.Count();
                 if (resp.Records != null)
@@ -39,12 +39,12 @@ namespace Ralderex.Agent.Controllers
                     }
                 }
 
-                // Paging restarts at the last cust_code itself, so the boundary record can be read
-                // again on the next page.
+                // Paging restarts just past the last record, at its phcode and the next cust_code.
                 var lastR = resp.Records.Last();
-                var lastId = Utils.ToZ(lastR, "cust_code");
+                var lastId = Utils.ToInt(lastR, "cust_code") + 1;
                 req.BeginKeyFields = new Field[] {
-                      new Field(){ Name="cust_code", Value=lastId}
+                      new Field(){ Name="phcode", Value=Utils.ToZ(lastR, "phcode")},
+                      new Field(){ Name="cust_code", Value=lastId.ToString()}
                   };
                 resp = proxy.LegacyFindRecords(req);
             }

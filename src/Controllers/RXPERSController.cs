@@ -56,7 +56,7 @@ namespace Ralderex.Agent.Controllers
             var resp = proxy.LegacyFindRecords(req);
             var count = 0;
 
-            while (resp.Records != null)
+            while (resp.Records != null && resp.Records.Length > 0)
             {
                 count += resp.Records.Count();
                 if (resp.Records != null)
@@ -68,13 +68,12 @@ namespace Ralderex.Agent.Controllers
                 }
 
                 var lastR = resp.Records.Last();
-                var lastId = Utils.ToZ(lastR, "seqnumb");
-                // The next page begins at the last seqnumb itself, not past it, so each page may
-                // repeat the previous page's last record; for doctors and facilities this adds a
-                // duplicate, and for sigs and interventions the repeated code makes Dictionary.Add
-                // throw.
+                var lastId = Utils.ToInt(lastR, "seqnumb") + 1;
+                // The next page begins just past the last record, at its type and the next
+                // seqnumb, so no record is read twice.
                 req.BeginKeyFields = new Field[] {
-                      new Field(){ Name="seqnumb", Value=lastId}
+                      new Field(){ Name="type", Value=Utils.ToZ(lastR, "type")},
+                      new Field(){ Name="seqnumb", Value=lastId.ToString()}
                   };
                 resp = proxy.LegacyFindRecords(req);
             }
@@ -140,8 +139,6 @@ namespace Ralderex.Agent.Controllers
                 f.Id = Utils.ToInt(record, "seqnumb");
                 f.Code = Utils.ToZ(record, "rcode");
                 f.Description = Utils.ToZ(record, "name");
-                // Description ends up with the name2 value because it is assigned twice.
-                f.Description = Utils.ToZ(record, "name2");
                 f.SingularForm = Utils.ToZ(record, "street");
                 f.PluralForm = Utils.ToZ(record, "street2");
                 this.forms.Add(f);

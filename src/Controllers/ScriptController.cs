@@ -77,13 +77,13 @@ namespace Ralderex.Agent.Controllers
                 Table = "RXDATA",
                 KeyNumber = 2,
                 BeginKeyFields = new Field[] {
-                      new Field(){ Name="sale_date", Value=_param.FromDate.ToString("dd/MM/yyyy")}
+                      new Field(){ Name="sale_date", Value=_param.FromDate.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture)}
                   },
                 MaximumCount = 10000
             };
             var resp = proxy.LegacyFindRecords(req);
             var count = 0;
-            while (resp.Records != null)
+            while (resp.Records != null && resp.Records.Length > 0)
             {
                 count += resp.Records.Count();
                 if (resp.Records != null)
@@ -96,11 +96,12 @@ namespace Ralderex.Agent.Controllers
 
                 var lastR = resp.Records.Last();
                 var lastId = Utils.ToInt(lastR, "seqnumb");
-                // The next page key pairs the last sale date with the last seqnumb, so the
-                // page-boundary record can be read again.
+                // The next page starts just past the last record: its sale date and scriptno, and
+                // the next seqnumb.
                 req.BeginKeyFields = new Field[] {
                       new Field(){ Name="sale_date", Value=Utils.ToZ(lastR, "sale_date")},
-                      new Field(){ Name="seqnumb", Value=lastId.ToString(CultureInfo.InvariantCulture)}
+                      new Field(){ Name="scriptno", Value=Utils.ToZ(lastR, "scriptno")},
+                      new Field(){ Name="seqnumb", Value=(lastId + 1).ToString(CultureInfo.InvariantCulture)}
                   };
                 resp = proxy.LegacyFindRecords(req);
             }
