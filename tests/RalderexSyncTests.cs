@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace Agent.Tests
@@ -17,7 +19,8 @@ namespace Agent.Tests
                 "4,20,MAPLE,Maple Court,,,",
                 "8,30,TAB,Tablet,Tablets,tablet,tablets");
             site.LegacyTable("CUSTOMER", "phcode,cust_code,first_n,last_n,dob,care,notes_05,notes_07",
-                string.Format("001,1,Alice,Walker,14/02/1941,{0},{1},{2}", "20".PadRight(50), "MRS".PadRight(40) + "10".PadRight(10), "00".PadRight(50)));
+                string.Format("001,1,Alice,Walker,14/02/1941,{0},{1},{2}", "20".PadRight(50), "MRS".PadRight(40) + "10".PadRight(10), "00".PadRight(50)),
+                string.Format("002,2,Other,Business,01/01/1950,{0},{1},{2}", "20".PadRight(50), "MR".PadRight(40) + "10".PadRight(10), "00".PadRight(50)));
             site.LegacyTable("PRODUCT1", "phcode,prod_no,prdbar,name,_generic,rxform,pm,qty1,dispset",
                 "001,100,930001,Paracetamol 500mg tablet,GEN100,30,123456,100,YNS");
             site.LegacyTable("RXDATA", "seqnumb,scriptno,sale_date,tdate,cust_code,prod_no,qty1,r_loct,status,namekey2,notes_01",
@@ -45,6 +48,25 @@ namespace Agent.Tests
                     new[] { "501", "Take two tablets", "0", "Paracetamol 500mg tablet", "Tablet" },
                     new[] { "502", "Deferred", "1", "Paracetamol 500mg tablet", "Tablet" }
                 }, site.Rows("export.db", "select scriptnumber, direction1, isdeferred, drugname, form from script order by scriptnumber"));
+            }
+        }
+
+        [Fact]
+        public void AScriptWhoseRowsSpanAPageBoundaryIsImportedWhole()
+        {
+            using (TestSite site = ralderexSite())
+            {
+                // A page holds 5000 rows: the first 4999 have no status and are skipped, the 5000th
+                // and the 5001st are two rows of script 70.
+                List<string> rows = new List<string> { "seqnumb,scriptno,sale_date,cust_code,prod_no,status,namekey2" };
+                rows.AddRange(Enumerable.Range(1, 4999).Select(i => string.Format("{0},{0},02/01/2026,1,100,,U", i)));
+                rows.Add("6000,70,05/01/2026,1,100,2,U");
+                rows.Add("6001,70,05/01/2026,1,100,2,U");
+                site.LegacyTable("RXDATA", rows.ToArray());
+
+                Assert.Equal(0, site.Run());
+
+                Assert.Equal(new[] { new[] { "6000" }, new[] { "6001" } }, site.Rows("export.db", "select scriptnumber from script order by scriptnumber"));
             }
         }
 

@@ -50,6 +50,15 @@ namespace Ralderex.Agent.Controllers
                             Name = "cust_code", 
                             Value = fromIndex.ToString() 
                         }                       
+                    },
+                // Inclusive, and only the business code: the range ends with its last customer.
+                EndKeyFields = new Field[] 
+                    { 
+                        new Field 
+                        { 
+                            Name = "phcode", 
+                            Value = _param.Config.RalderexBusinessCode 
+                        }
                     }
             };
 

@@ -6,6 +6,7 @@ using NLog;
 using System;
 using System.Data.OleDb;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace Ralderex.Agent.Controllers
@@ -39,8 +40,8 @@ namespace Ralderex.Agent.Controllers
         {
             logger.Debug("enter RalderexScriptController.Add");
 
-            // Any failure while mapping a row is logged and that row is skipped, so a partial
-            // import looks like success.
+            // Any failure while mapping a row is logged and passed on, so the import fails rather
+            // than leave the row out.
             try
             {
                 string status = Utils.ToZ(record, "status");
@@ -120,6 +121,7 @@ namespace Ralderex.Agent.Controllers
             catch (Exception ex)
             {
                 logger.Error(ex.Message);
+                throw;
             }           
         }
 
@@ -144,7 +146,7 @@ namespace Ralderex.Agent.Controllers
                             new Field 
                             { 
                                 Name = "sale_date", 
-                                Value = _param.FromDate.ToString("dd/MM/yyyy") 
+                                Value = _param.FromDate.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture) 
                             },
                             new Field 
                             { 
@@ -192,9 +194,8 @@ namespace Ralderex.Agent.Controllers
                     var scriptnumber = lastRecord.ToInt("scriptno");
                     var index = lastRecord.ToInt("seqnumb");
 
-                    // The next page starts at the same sale date with scriptno and seqnumb each
-                    // one past the last row, e.g. 41/900 becomes 42/901.
-                    ++scriptnumber;
+                    // The next page starts at the same sale date and scriptno with seqnumb one past
+                    // the last row, e.g. 41/900 becomes 41/901.
                     fromIndex = index + 1;
 
                     response.Records = null;
@@ -204,7 +205,7 @@ namespace Ralderex.Agent.Controllers
                         new Field 
                         { 
                             Name = "sale_date", 
-                            Value = lastDate.Value.ToString("dd/MM/yyyy")
+                            Value = lastDate.Value.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture)
                         },
                         new Field 
                         { 
@@ -224,6 +225,7 @@ namespace Ralderex.Agent.Controllers
             catch (Exception ex)
             {
                 logger.Error(ex.Message);
+                throw;
             }
         }
 
@@ -298,6 +300,7 @@ namespace Ralderex.Agent.Controllers
             catch (Exception ex)
             {
                 logger.Error(ex.Message);
+                throw;
             }
         }
 
