@@ -27,7 +27,7 @@ INSERT INTO stock VALUES ('c0ffee00-0000-4000-8000-000000000002', 'S8', 'bead000
 INSERT INTO GenericCategories VALUES ('bead0000-0000-4000-8000-000000000001', 'Perindopril', '5mg', 30);
 INSERT INTO GenericCategories VALUES ('bead0000-0000-4000-8000-000000000002', 'Morphine', '10mg', 20);
 
-INSERT INTO Scripts VALUES (3001, 'c0ffee00-0000-4000-8000-000000000001', '2026-03-01 09:00:00', 30, 5, 0, 1, 'Take one daily', 'Perindopril 5mg tablet', 0, 0);
-INSERT INTO Scripts VALUES (3002, 'c0ffee00-0000-4000-8000-000000000002', '2026-03-02 09:00:00', 20, 0, -1, 2, 'Take one at night', 'Morphine 10mg tablet', -1, 0);
-INSERT INTO Scripts VALUES (3003, 'c0ffee00-0000-4000-8000-000000000001', '2026-03-03 09:00:00', 30, 2, 0, 2, 'Take one daily', 'Perindopril 5mg tablet', 0, -1);
-INSERT INTO Scripts VALUES (3004, 'c0ffee00-0000-4000-8000-000000000001', '2025-05-01 09:00:00', 30, 5, 0, 1, 'Take one daily', 'Perindopril 5mg tablet', 0, 0);
+INSERT INTO Scripts VALUES (3001, 'c0ffee00-0000-4000-8000-000000000001', '2026-03-01 09:00:00', 30, 5, 0, 1, 'Take one daily', 'Perindopril 5mg tablet', 0, -1);
+INSERT INTO Scripts VALUES (3002, 'c0ffee00-0000-4000-8000-000000000002', '2026-03-02 09:00:00', 20, 0, -1, 2, 'Take one at night', 'Morphine 10mg tablet', -1, -1);
+INSERT INTO Scripts VALUES (3003, 'c0ffee00-0000-4000-8000-000000000001', '2026-03-03 09:00:00', 30, 2, 0, 2, 'Take one daily', 'Perindopril 5mg tablet', 0, 0);
+INSERT INTO Scripts VALUES (3004, 'c0ffee00-0000-4000-8000-000000000001', '2025-05-01 09:00:00', 30, 5, 0, 1, 'Take one daily', 'Perindopril 5mg tablet', 0, -1);

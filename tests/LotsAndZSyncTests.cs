@@ -68,8 +68,11 @@ INSERT INTO Script VALUES (902, 501, NULL, '2025-02-03 10:00:00', 60, 5, 3, 0, 4
 INSERT INTO NursingHomes VALUES ('6f1c2a3b-0000-4000-8000-000000000101', '101', 'Banksia', '', '', '');
 INSERT INTO Doctors VALUES ('a1b2c3d4-0000-4000-8000-000000000001', 'Grace', 'Hopper', '', '', '', '', '', '', 'P1', 1);
 INSERT INTO Doctors VALUES ('LEGACY-17', 'Old', 'Record', '', '', '', '', '', '', '', 1);
-INSERT INTO Clients VALUES (1, 201, 'Edith', 'Cowan', NULL, 'F', '', '', '', '', 'A1B2C3D4-0000-4000-8000-000000000001', '6F1C2A3B-0000-4000-8000-000000000101', 'A');
-INSERT INTO Clients VALUES (2, 202, 'Nora', 'Home', NULL, 'F', '', '', '', '', NULL, NULL, 'A');");
+INSERT INTO Clients VALUES (1, 201, 'Edith', 'Cowan', NULL, 'F', '', '', '', '', 'A1B2C3D4-0000-4000-8000-000000000001', '6f1c2a3b-0000-4000-8000-000000000101', 'A');
+INSERT INTO Clients VALUES (2, 202, 'Nora', 'Home', NULL, 'F', '', '', '', '', NULL, NULL, 'A');
+INSERT INTO stock VALUES ('c0ffee00-0000-4000-8000-000000000001', 'S4', NULL);
+INSERT INTO Scripts VALUES (3001, 'c0ffee00-0000-4000-8000-000000000001', '2026-03-01 09:00:00', 30, 5, 0, 1, '', '', 0, -1);
+INSERT INTO Scripts VALUES (3002, 'c0ffee00-0000-4000-8000-000000000001', '2026-03-02 09:00:00', 30, 5, 0, 1, '', '', 0, 0);");
 
                 Assert.Equal(0, site.Run());
 
@@ -77,6 +80,8 @@ INSERT INTO Clients VALUES (2, 202, 'Nora', 'Home', NULL, 'F', '', '', '', '', N
                 Assert.Single(doctors);
                 Assert.Equal(new[] { new[] { "201", doctors[0][0], "101" } },
                     site.Rows("export.db", "select patientid, doctorcode, facilitycode from patient"));
+                Assert.Equal(new[] { new[] { "3001", "0" }, new[] { "3002", "1" } },
+                    site.Rows("export.db", "select scriptnumber, iscancelled from script order by scriptnumber"));
             }
         }
 

@@ -151,8 +151,8 @@ order by script.ScriptNo";
             short isOwing = Toolkit.ToInt16(rs, i++); // IsOwing
             short isActive = Toolkit.ToInt16(rs, i++);  // Active
             if (isOwing == -1) script.IsOwing = true;
-            // An Active value of -1 marks the script as cancelled, going by the code.
-            if (isActive == -1) script.IsCancelled = true;
+            // A script that is not active (Active 0) is cancelled.
+            if (isActive == 0) script.IsCancelled = true;
 
             script.Drug = drug;
             script.GenericCode = drug.GenericCode;
