@@ -235,6 +235,9 @@ order by ScriptID";
                     sigs.Add(key, value);
                 }
             }
+            rs.Close();
+            rs.Dispose();
+            cmd.Dispose();
             return sigs;
         }
 
