@@ -55,7 +55,7 @@ namespace Ralderex.Agent.Controllers
         /// Looks up one product by the exact key range (business code, prod_no) and maps the first
         /// hit, returning null when nothing matches or the product is filtered out by popDrug.
         /// </summary>
-        public Drug FindFrug(LegacyDataAccessServiceClient proxy, string prod_no)
+        public Drug FindDrug(LegacyDataAccessServiceClient proxy, string prod_no)
         {
             var req = new FindRecordsRequest()
             {

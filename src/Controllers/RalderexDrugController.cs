@@ -76,7 +76,7 @@ namespace Ralderex.Agent.Controllers
         /// 查找产品目录中的一个Drug.
         /// </summary>
         /// <returns></returns>
-        public Drug FindFrug(LegacyDataAccessServiceClient proxy, string prod_no)
+        public Drug FindDrug(LegacyDataAccessServiceClient proxy, string prod_no)
         {
             // Begin and end keys are identical, so this is an exact lookup on business code and
             // product number; only the first match is used.

@@ -168,7 +168,7 @@ namespace Ralderex.Agent.Controllers
 
             // The facility id is read from the start of the "care" field, then mapped to a
             // facility code where one is known.
-            patient.FacilityCode = fineFacilityCode(Utils.ToInt(nursingHomeId,0,9));//In Ralderex the first one is patient to facility cross reference
+            patient.FacilityCode = findFacilityCode(Utils.ToInt(nursingHomeId,0,9));//In Ralderex the first one is patient to facility cross reference
             //notes_05 contain complex fields
             //0-4 title
             //40-49 doctor ID
@@ -223,7 +223,7 @@ namespace Ralderex.Agent.Controllers
         /// Falls back to the numeric id as text when there is no facility list or no matching
         /// entry.
         /// </summary>
-        private string fineFacilityCode(int facilityId)
+        private string findFacilityCode(int facilityId)
         {
             string facilityCode = facilityId.ToString();
 

@@ -111,7 +111,7 @@ namespace Ralderex.Agent.Controllers
 
                 //always retrieve drug
                 RalderexDrugController drugController = new RalderexDrugController(_param);
-                script.Drug = drugController.FindFrug(_proxy, script.DrugCode);
+                script.Drug = drugController.FindDrug(_proxy, script.DrugCode);
 
                 data.Add(script);
                 scriptNumbersImported.Add(script.ScriptNumber);

@@ -64,7 +64,7 @@ namespace Ralderex.Agent.Controllers
             // Each kept script makes its own service call to look up its product, so Import must
             // set _proxy before any Add runs.
             var ctrl = new DrugController(_param);
-            s.Drug = ctrl.FindFrug(_proxy, s.DrugCode);
+            s.Drug = ctrl.FindDrug(_proxy, s.DrugCode);
 
             this.data.Add(s);
         }
