@@ -63,7 +63,7 @@ namespace Ralderex.Agent.Controllers
                 string directions1 = Utils.ToZ(record, "notes_01");
                 string directions2 = Utils.ToZ(record, "notes_02");
                 string directions3 = Utils.ToZ(record, "notes_03");
-                string cha_code_5 = Utils.ToZ(record, "notes_05");
+                string notes05 = Utils.ToZ(record, "notes_05");
 
                 Script script = new Script();
 
@@ -103,7 +103,7 @@ namespace Ralderex.Agent.Controllers
 
                 // The length check guards Substring(3, 1): the fourth character must exist before
                 // it is tested for "Y".
-                if (cha_code_5.Length > 3 && cha_code_5.Substring(3, 1) == "Y")
+                if (notes05.Length > 3 && notes05.Substring(3, 1) == "Y")
                 {
                     //if the 4th field is Y
                     script.IsOwing = true;

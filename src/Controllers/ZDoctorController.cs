@@ -86,7 +86,7 @@ From Doctors Where Active = 1";
         /// Looks up or creates a stored code for a doctor GUID in the local DBreeze table. A code
         /// is created and saved only on the first sighting.
         /// </summary>
-        private string z__getDoctorCode(string guid, string firstName, string lastName)
+        private string getDoctorCode(string guid, string firstName, string lastName)
         {
             string code = "";
 

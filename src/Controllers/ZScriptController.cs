@@ -56,13 +56,13 @@ order by script.ScriptNo";
             SqlCommand queryCommand = zconn.CreateCommand();
             queryCommand.CommandText = sql;
             queryCommand.Parameters.Add("@DispensedDate", System.Data.SqlDbType.DateTime).Value = _param.FromDate;
-            SqlDataReader rs2 = queryCommand.ExecuteReader();
-            while (rs2.Read())
+            SqlDataReader reader = queryCommand.ExecuteReader();
+            while (reader.Read())
             {
-                addRecord(rs2);
+                addRecord(reader);
             }
-            rs2.Close();
-            rs2.Dispose();
+            reader.Close();
+            reader.Dispose();
             queryCommand.Dispose();
         }
 
@@ -98,14 +98,14 @@ order by script.ScriptNo";
             queryCommand.Parameters.Add("@DispensedDate", System.Data.SqlDbType.DateTime).Value = _param.FromDate;
             queryCommand.Parameters.Add("@ScriptNo", System.Data.SqlDbType.Int).Value = scriptNumber;
 
-            SqlDataReader rs2 = queryCommand.ExecuteReader();
+            SqlDataReader reader = queryCommand.ExecuteReader();
             // ScriptNo is filtered to a single value, so at most the first row is read.
-            if (rs2.Read())
+            if (reader.Read())
             {
-                addRecord(rs2);
+                addRecord(reader);
             }
-            rs2.Close();
-            rs2.Dispose();
+            reader.Close();
+            reader.Dispose();
             queryCommand.Dispose();
         }
         /// <summary>
@@ -168,9 +168,9 @@ order by script.ScriptNo";
         {
             // Saves every script collected so far, then raises completion. The in-memory list is
             // not cleared afterwards.
-            ScriptStore cmd = new ScriptStore(_param.VFPConnectionString, _param.Config.DataExportFolder);
-            cmd.Save(data, _param.PPPSQLConnectionString);
-            cmd.Dispose();
+            ScriptStore store = new ScriptStore(_param.VFPConnectionString, _param.Config.DataExportFolder);
+            store.Save(data, _param.PPPSQLConnectionString);
+            store.Dispose();
             OnCompleted(new EventArgs());
         }
 
