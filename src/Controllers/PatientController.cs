@@ -99,7 +99,7 @@ namespace Ralderex.Agent.Controllers
         {
             var ds = new PatientStore(_param.VFPConnectionString, _param.Config.DataExportFolder);
             ds.Save(this.data);
-            ((ObjectStore)ds).Dispose();
+            ds.Dispose();
         }
     }
 }

@@ -154,11 +154,11 @@ namespace Ralderex.Agent.Controllers
         {
             var fs = new FacilityStore(_param.VFPConnectionString, _param.Config.DataExportFolder);
             fs.Save(this.facilities);
-            ((ObjectStore)fs).Dispose();
+            fs.Dispose();
 
             var ds = new DoctorStore(_param.VFPConnectionString, _param.Config.DataExportFolder);
             ds.Save(this.doctors);
-            ((ObjectStore)ds).Dispose();
+            ds.Dispose();
         }
 
         /// <summary>

@@ -114,7 +114,7 @@ namespace Ralderex.Agent.Controllers
             // The script store is given the SQL connection string as well as the VFP connection
             // string.
             ss.Save(this.data, _param.PPPSQLConnectionString);
-            ((ObjectStore)ss).Dispose();
+            ss.Dispose();
         }
     }
 }

@@ -96,7 +96,7 @@ From Doctors Where Active = 1";
 
                 if (row.Exists)
                 {
-                    code = row.Value as string;
+                    code = row.Value;
                 }
                 else
                 {

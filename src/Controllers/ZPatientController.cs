@@ -109,7 +109,7 @@ From Clients where Status = 'A' and no >= {0}", _param.Config.LastPatientId);
 
                 if (row.Exists)
                 {
-                    code = row.Value as string;
+                    code = row.Value;
                 }
             }
 
@@ -126,7 +126,7 @@ From Clients where Status = 'A' and no >= {0}", _param.Config.LastPatientId);
 
                 if (row.Exists)
                 {
-                    code = row.Value as string;
+                    code = row.Value;
                 }
             }
 

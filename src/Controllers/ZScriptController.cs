@@ -125,7 +125,7 @@ order by script.ScriptNo";
             }
             script.Qty = Toolkit.ToDouble(rs, i++);
             // The repeats column is read as text first and then turned into a number.
-            script.NumOfRepeats = Toolkit.ToInt32((object)Toolkit.ToZ(rs, i++));
+            script.NumOfRepeats = Toolkit.ToInt32(Toolkit.ToZ(rs, i++));
             // The flag columns count -1 as true, so 1 or any other value leaves the flag false.
             short isDeferred = Toolkit.ToInt16(rs, i++);
             if (isDeferred == -1) script.IsDeferred = true;
@@ -159,7 +159,7 @@ order by script.ScriptNo";
 
             data.Add(script);
             // Recorded here so that any later single-script Import of the same number is skipped.
-            scriptNumbersImported.Add((int)script.ScriptNumber);
+            scriptNumbersImported.Add(script.ScriptNumber);
             // Progress carries only the running count, with -1 passed for both numeric arguments.
             OnChanged(_postMessage(string.Format("{0} scripts found", data.Count()), -1, -1));
         }
