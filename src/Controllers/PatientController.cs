@@ -26,11 +26,9 @@ namespace Ralderex.Agent.Controllers
             };
 
             var resp = proxy.LegacyFindRecords(req);
-            var count = 0;
 
             while (resp.Records != null && resp.Records.Length > 0)
             {
-                count += resp.Records.Count();
                 if (resp.Records != null)
                 {
                     foreach (var r in resp.Records)

@@ -113,7 +113,6 @@ namespace Ralderex.Agent.Controllers
                 MaximumCount = 10000
             };
             FindRecordsResponse response = proxy.LegacyFindRecords(request);
-            int recordsCount = 0;
             // Stops on a null or empty page.
             while (response.Records != null)
             {
@@ -122,7 +121,6 @@ namespace Ralderex.Agent.Controllers
                 {
                     return;
                 }
-                recordsCount += size;
 
                 if (response.Records != null)
                 {

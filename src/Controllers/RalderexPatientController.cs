@@ -67,8 +67,6 @@ namespace Ralderex.Agent.Controllers
 
             FindRecordsResponse response = proxy.LegacyFindRecords(request);
 
-            int totalCount = 0;
-
             while (response.Records != null)
             {
                 int count = response.Records.Count();
@@ -78,7 +76,6 @@ namespace Ralderex.Agent.Controllers
                     break;
                 }
 
-                totalCount += count;
                 OnChanged(_postMessage("Retriving patient data from Ralderex...",-1,-1));
                 foreach (var record in response.Records)
                 {

@@ -25,12 +25,6 @@ namespace Ralderex.Agent.Controllers
         /// </summary>
         private List<int> scriptNumbersImported = new List<int>();
 
-        /// <summary>
-        /// Set by both Import overloads before Add runs. Add passes it to the drug lookup, so Add
-        /// must not be called first.
-        /// </summary>
-        private LegacyDataAccessServiceClient _proxy;
-
         public RalderexScriptController(ImportParameter param)
             : base(param)
         {
@@ -111,7 +105,7 @@ namespace Ralderex.Agent.Controllers
 
                 //always retrieve drug
                 RalderexDrugController drugController = new RalderexDrugController(_param);
-                script.Drug = drugController.FindDrug(_proxy, script.DrugCode);
+                script.Drug = drugController.FindDrug(proxy, script.DrugCode);
 
                 data.Add(script);
                 scriptNumbersImported.Add(script.ScriptNumber);
@@ -131,8 +125,6 @@ namespace Ralderex.Agent.Controllers
 
             try
             {
-                _proxy = proxy;
-
                 int fromIndex = 1;
 
                 // Key 2 orders rows by sale_date, scriptno, seqnumb. The date is sent as
@@ -164,8 +156,6 @@ namespace Ralderex.Agent.Controllers
 
                 FindRecordsResponse response = proxy.LegacyFindRecords(request);
 
-                int totalCount = 0;
-
                 while (response.Records != null)
                 {
                     int count = response.Records.Count();
@@ -174,8 +164,6 @@ namespace Ralderex.Agent.Controllers
                     {
                         break;
                     }
-
-                    totalCount += count;
 
                     OnChanged(_postMessage("Retriving script data from Ralderex...", -1, -1));
                     foreach (var record in response.Records)
@@ -245,8 +233,6 @@ namespace Ralderex.Agent.Controllers
 
             try
             {
-                _proxy = proxy;
-
                 FindRecordsRequest request = new FindRecordsRequest
                 {
                     Table = "RXDATA",
@@ -264,8 +250,6 @@ namespace Ralderex.Agent.Controllers
 
                 FindRecordsResponse response = proxy.LegacyFindRecords(request);
 
-                int totalCount = 0;
-
                 while (response.Records != null)
                 {
                     int count = response.Records.Count();
@@ -274,8 +258,6 @@ namespace Ralderex.Agent.Controllers
                     {
                         break;
                     }
-
-                    totalCount += count;
 
                     OnChanged(_postMessage("Retriving script data from Ralderex...", -1, -1));
                     if (response.Records != null)
@@ -292,7 +274,6 @@ namespace Ralderex.Agent.Controllers
                         }
                     }
 
-                    var lastRecord = response.Records.Last();
                     // This loop always runs at most once.
                     break;
                 }

@@ -82,10 +82,8 @@ namespace Ralderex.Agent.Controllers
                 MaximumCount = 10000
             };
             var resp = proxy.LegacyFindRecords(req);
-            var count = 0;
             while (resp.Records != null && resp.Records.Length > 0)
             {
-                count += resp.Records.Count();
                 if (resp.Records != null)
                 {
                     foreach (var r in resp.Records)
