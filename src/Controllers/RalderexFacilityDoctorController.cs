@@ -21,8 +21,8 @@ namespace Ralderex.Agent.Controllers
         public List<Doctor> doctors = new List<Doctor>();
 
         /// <summary>
-        /// Nothing shown here fills this dictionary, so TranslateDirection passes every tag through
-        /// unchanged unless another caller adds entries.
+        /// Nothing in the program fills this dictionary, so TranslateDirection passes every tag
+        /// through unchanged unless another caller adds entries.
         /// </summary>
         public Dictionary<string, Sig> sigs = new Dictionary<string, Sig>();
         public Dictionary<string, Intervention> interventions = new Dictionary<string, Intervention>();
